@@ -313,7 +313,7 @@ public class CarEngine : MonoBehaviour {
 		
 		if (centerOfMass != null) {
 			
-			rbody.centerOfMass = -centerOfMass.position + transform.position;
+			rbody.centerOfMass = tform.InverseTransformPoint(centerOfMass.position);
 			
 		}
 		
@@ -516,7 +516,9 @@ public class CarEngine : MonoBehaviour {
 		// topSpeed / 2, and forward drag doubles when moving straight ahead.
 		if (initialDragMultiplierX > dragMultiplier.x) {
 			
-			drag.x /= (relativeVelocity.magnitude / (topSpeed / (1f + 2f * handbrakeXDragFactor)));
+			if (relativeVelocity.magnitude > 0) {
+				drag.x /= (relativeVelocity.magnitude / (topSpeed / (1f + 2f * handbrakeXDragFactor)));
+			}
 			drag.z *= 1 + Mathf.Abs(Vector3.Dot(rbody.velocity.normalized, tform.forward));
 			
 			drag += rbody.velocity * Mathf.Clamp01(rbody.velocity.magnitude / topSpeed);
@@ -630,7 +632,7 @@ public class CarEngine : MonoBehaviour {
 		
 		// If kinetic energy halved since the last step, as after a hit, power is cut.
 		// rbodyVelocity must be stored only after this check.
-		if (Mathf.Abs(rbodyVelocity.z) > 1) {
+		if (Mathf.Abs(tform.InverseTransformDirection(rbodyVelocity).z) > 1) {
 			
 			if (Mathf.Abs(rbodyVelocity.sqrMagnitude * 0.5f) > Mathf.Abs(rbody.velocity.sqrMagnitude)) {
 				
@@ -644,7 +646,8 @@ public class CarEngine : MonoBehaviour {
 		
 		rbodyVelocity = rbody.velocity;
 		
-		relativeEnginePower = Mathf.Abs(currentEnginePower / forceMax) * (1 + currentGear / 3);
+		// In gear 0 forceMax is 0, so reverse power is relative to engineForceRear.
+		relativeEnginePower = Mathf.Abs(currentEnginePower / (currentGear == 0 ? engineForceRear : forceMax)) * (1 + currentGear / 3);
 		
 	}
 	
@@ -764,7 +767,7 @@ public class CarEngine : MonoBehaviour {
 				
 				// Needs at least two front wheels. The turn peaks at half topSpeed, where v * (1 -
 				// v / top) reaches its maximum.
-				tform.RotateAround(tform.TransformPoint((frontWheels[0].localPosition + frontWheels[1].localPosition) * 0.5f), tform.up, rbody.velocity.magnitude * Mathf.Clamp01(1 - rbody.velocity.magnitude / topSpeed) * handbrakeDirection * Time.deltaTime * 5);
+				tform.RotateAround((frontWheels[0].position + frontWheels[1].position) * 0.5f, tform.up, rbody.velocity.magnitude * Mathf.Clamp01(1 - rbody.velocity.magnitude / topSpeed) * handbrakeDirection * Time.deltaTime * 5);
 				
 			}
 			

@@ -5,7 +5,7 @@ public class PeopleFix : MonoBehaviour {
 	{
 		if (animation.IsPlaying("move")) {
 			// Moves 0.01 units per physics step, which is 0.5 units/s at 50 steps per second.
-			transform.Translate(-transform.right*0.01f);
+			transform.Translate(-Vector3.right*0.01f);
 		}
 		
 	}

@@ -75,13 +75,17 @@ public class HelperTests {
 		Scene scene = new Scene();
 		PeopleFix walking = Program.Make<PeopleFix>("Walking", Vector3.zero, typeof(Animation));
 		PeopleFix standing = Program.Make<PeopleFix>("Standing", Vector3.zero, typeof(Animation));
-		walking.animation.clip = standing.animation.clip = new AnimationClip { name = "move" };
+		PeopleFix turned = Program.Make<PeopleFix>("Turned", Vector3.zero, typeof(Animation));
+		turned.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
+		walking.animation.clip = standing.animation.clip = turned.animation.clip = new AnimationClip { name = "move" };
 		walking.animation.Play();
+		turned.animation.Play();
 
 		scene.Run(50);
 
 		Assert.Equal(-0.5f, walking.transform.position.x, 3);
 		Assert.Equal(Vector3.zero, standing.transform.position);
+		Assert.Equal(0.5f, turned.transform.position.z, 3);
 	}
 
 	[Fact]

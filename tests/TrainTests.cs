@@ -33,9 +33,16 @@ public class TrainTests {
 		CarEngine flying = Program.Car<CarEngine>("Flying", new Vector3(20, 5, 0));
 		CarEngine turning = Program.Car<CarEngine>("Turning", new Vector3(40, 0, 0));
 		CarEngine flipped = Program.Car<CarEngine>("Flipped", new Vector3(60, 1, 0));
+		CarEngine parked = Program.Car<CarEngine>("Parked", new Vector3(80, 0, 0));
+		CarEngine reversing = Program.Car<CarEngine>("Reversing", new Vector3(100, 0, 0));
 		flipped.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 180));
+		flipped.centerOfMass = new GameObject("CenterOfMass").transform;
+		flipped.centerOfMass.parent = flipped.transform;
+		flipped.centerOfMass.localPosition = new Vector3(0, -0.5f, 0.3f);
 		driving.boost = flying.boost = turning.boost = 1;
 		turning.steer = 1;
+		parked.handbrake = true;
+		reversing.boost = -1;
 
 		scene.Run(100);
 
@@ -46,6 +53,12 @@ public class TrainTests {
 		Assert.Equal(Vector3.zero, flying.rigidbody.velocity);
 		Assert.InRange(turning.transform.localEulerAngles.y, 5, 180);
 		Assert.Equal(180, flipped.transform.localEulerAngles.z, 3);
+		Assert.Equal(-0.5f, flipped.rigidbody.centerOfMass.y, 3);
+		Assert.Equal(0.3f, flipped.rigidbody.centerOfMass.z, 3);
+		Assert.InRange(parked.rigidbody.velocity.magnitude, 0, 0.1f);
+		Assert.True(reversing.rigidbody.velocity.z < -1);
+		Assert.Equal(0, reversing.CurrentGear);
+		Assert.InRange(reversing.RelativeEnginePower, 0.01f, 1);
 
 		scene.Run(200);
 
