@@ -128,7 +128,7 @@ public class CarEngine : MonoBehaviour {
 
 	public virtual void Awake () {
 		
-		rbody = (Rigidbody)rigidbody;
+		rbody = rigidbody;
 		tform = transform;
 		
 	}
@@ -422,7 +422,7 @@ public class CarEngine : MonoBehaviour {
 			
 			wheelCount++;
 			
-			WheelCollider wheelCollider = wheel.Collider as WheelCollider;
+			WheelCollider wheelCollider = wheel.Collider;
 			
 			WheelHit wheelhit = new WheelHit();
 			
@@ -858,7 +858,7 @@ public class CarEngine : MonoBehaviour {
 	/// </summary>
 	private bool HaveTheSameSign (float first, float second) {
 		
-		return Mathf.Sign(first) == Mathf.Sign(second) ? true : false;
+		return Mathf.Sign(first) == Mathf.Sign(second);
 		
 	}
 	

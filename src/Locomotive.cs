@@ -21,7 +21,7 @@ public class Locomotive : MonoBehaviour {
 	Quaternion startRot;
 	void Awake () {
 	
-		rbody = (Rigidbody)rigidbody;
+		rbody = rigidbody;
 		tform = transform;
 		startPos = tform.position;
 		startRot = tform.rotation;
