@@ -742,7 +742,7 @@ public class CarEngine : MonoBehaviour {
 				// with real physics impulses it would be too hard to keep rolling and not sliding on the ground
 				
 			
-				float calculatedTurnRad = turnRad / Mathf.Sin( (90 - steer * 30) * Mathf.Deg2Rad );
+				float calculatedTurnRad = turnRad / Mathf.Sin( (90 - steer * maximumTurn) * Mathf.Deg2Rad );
 				
 				// Yaw rate is speed / radius, capped at +-(1 + mobility / 5) rad/s. That is 1.2
 				// rad/s at mobility 1.
