@@ -331,18 +331,18 @@ public class CarEngine : MonoBehaviour {
 		engineForceValues = new float[numberOfGears + 1];
 		
 		
-		float numberOfGearsFloat = 0.2f;
+		float gearSpeedFraction = 0.2f;
 		
 		for (int i = 0; i <= numberOfGears; i++) {
 			
 		
 			if (i > 1)
 			{
-				gearSpeeds[i] = topSpeed * numberOfGearsFloat + gearSpeeds[i-1];
+				gearSpeeds[i] = topSpeed * gearSpeedFraction + gearSpeeds[i-1];
 			}
 			else
 			{
-				gearSpeeds[i] = topSpeed * numberOfGearsFloat;			
+				gearSpeeds[i] = topSpeed * gearSpeedFraction;			
 			}
 			
 			engineForceValues[i] = SpeedToEnginePower(gearSpeeds[i]);
@@ -505,12 +505,12 @@ public class CarEngine : MonoBehaviour {
 	private void UpdateDrag (Vector3 relativeVelocity) {
 		
 		// Drag is quadratic and opposes motion on each local axis.
-		Vector3 velocity2 = new Vector3(
+		Vector3 squaredVelocity = new Vector3(
 			-relativeVelocity.x * Mathf.Abs(relativeVelocity.x), 
 			-relativeVelocity.y * Mathf.Abs(relativeVelocity.y),
 			-relativeVelocity.z * Mathf.Abs(relativeVelocity.z));
 		
-		Vector3 drag = Vector3.Scale(dragMultiplier, velocity2);
+		Vector3 drag = Vector3.Scale(dragMultiplier, squaredVelocity);
 		
 		// Taken while lateral drag is reduced. Lateral drag shrinks with speed relative to
 		// topSpeed / 2, and forward drag doubles when moving straight ahead.

@@ -45,11 +45,11 @@ public class NavTrain : CarEngine {
 		
 		// The parent itself comes first in the result, so index 0 is skipped. navPointsParent
 		// needs at least one child.
-		Transform[] childrens = navPointsParent.GetComponentsInChildren<Transform>();
-		navPoints = new Transform[childrens.Length-1];
-		for(int i = 1;i<childrens.Length;i++)
+		Transform[] children = navPointsParent.GetComponentsInChildren<Transform>();
+		navPoints = new Transform[children.Length-1];
+		for(int i = 1;i<children.Length;i++)
 		{
-			navPoints[i-1] = childrens[i];
+			navPoints[i-1] = children[i];
 		}
 		
 		// navPoints must be built before base.Start.
