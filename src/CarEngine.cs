@@ -407,7 +407,6 @@ public class CarEngine : MonoBehaviour {
 		tform.position += Vector3.up * 0.5f;
 		rbody.velocity = Vector3.zero;
 		rbody.angularVelocity = Vector3.zero;
-		rbody.angularVelocity = Vector3.zero;
 		resetTimer = 0;
 		currentEnginePower = 0;
 		
